@@ -98,19 +98,19 @@ namespace GeneradorCybersource
         public static Generador.CreditCardType getCardType(string CC_NUM)
         {        
             
-            // Each check builds a new Regex for every call. Patterns with a top-level "|" bind "^"
-            // only to the first alternative and "$" only to the last. The alternatives in between
-            // may therefore match anywhere in the string.
+            // Each check builds a new Regex for every call. Patterns with several alternatives wrap
+            // them in one group, so "^" and "$" bind to every alternative and each one must match
+            // the whole string.
             if (new Regex("^4[0-9]{6,}$").IsMatch(CC_NUM))
                 return CreditCardType.Visa;
             
-            else if (new Regex("^5[1-5][0-9]{5,}|222[1-9][0-9]{3,}|22[3-9][0-9]{4,}|2[3-6][0-9]{5,}|27[01][0-9]{4,}|2720[0-9]{3,}$").IsMatch(CC_NUM))
+            else if (new Regex("^(?:5[1-5][0-9]{5,}|222[1-9][0-9]{3,}|22[3-9][0-9]{4,}|2[3-6][0-9]{5,}|27[01][0-9]{4,}|2720[0-9]{3,})$").IsMatch(CC_NUM))
                 return CreditCardType.MasterCard;
 
             else if (new Regex("^3[47][0-9]{5,}$").IsMatch(CC_NUM))
                 return CreditCardType.AmericanExpress;
 
-            else if (new Regex("^65[4-9][0-9]{13}|64[4-9][0-9]{13}|6011[0-9]{12}|(622(?:12[6-9]|1[3-9][0-9]|[2-8][0-9][0-9]|9[01][0-9]|92[0-5])[0-9]{10})$").IsMatch(CC_NUM))
+            else if (new Regex("^(?:65[4-9][0-9]{13}|64[4-9][0-9]{13}|6011[0-9]{12}|(622(?:12[6-9]|1[3-9][0-9]|[2-8][0-9][0-9]|9[01][0-9]|92[0-5])[0-9]{10}))$").IsMatch(CC_NUM))
                 return CreditCardType.Discover;
 
             else if (new Regex("^3[47][0-9]{13}$").IsMatch(CC_NUM))
@@ -140,13 +140,13 @@ namespace GeneradorCybersource
             else if (new Regex("^(5018|5020|5038|6304|6759|6761|6763)[0-9]{8,15}$").IsMatch(CC_NUM))
                 return CreditCardType.Maestro;
 
-            else if (new Regex("^(6334|6767)[0-9]{12}|(6334|6767)[0-9]{14}|(6334|6767)[0-9]{15}$").IsMatch(CC_NUM))
+            else if (new Regex("^(?:(6334|6767)[0-9]{12}|(6334|6767)[0-9]{14}|(6334|6767)[0-9]{15})$").IsMatch(CC_NUM))
                 return CreditCardType.Solo;
 
-            else if (new Regex("^(4903|4905|4911|4936|6333|6759)[0-9]{12}|(4903|4905|4911|4936|6333|6759)" +
+            else if (new Regex("^(?:(4903|4905|4911|4936|6333|6759)[0-9]{12}|(4903|4905|4911|4936|6333|6759)" +
                                         "[0-9]{14}|(4903|4905|4911|4936|6333|6759)[0-9]{15}|564182[0-9]{10}" +
                                         "|564182[0-9]{12}|564182[0-9]{13}|633110[0-9]{10}|633110[0-9]{12}" +
-                                        "|633110[0-9]{13}$").IsMatch(CC_NUM))
+                                        "|633110[0-9]{13})$").IsMatch(CC_NUM))
                 return CreditCardType.SwitchCard;
 
             else if (new Regex("^(62[0-9]{14,17})$").IsMatch(CC_NUM))

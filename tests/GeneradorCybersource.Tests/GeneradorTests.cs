@@ -53,5 +53,20 @@ namespace GeneradorCybersource.Tests
             Assert.Equal("true", (string)pedido.Element(c + "ccAuthService").Attribute("run"));
             Assert.Equal("true", (string)pedido.Element(c + "ccCaptureService").Attribute("run"));
         }
+
+        [Theory]
+        [InlineData("378282246310005", Generador.CreditCardType.AmericanExpress)]
+        [InlineData("36259600000004", Generador.CreditCardType.DinersClub)]
+        [InlineData("6759649826438453", Generador.CreditCardType.Maestro)]
+        [InlineData("4111111111111111", Generador.CreditCardType.Visa)]
+        [InlineData("2221000000000009", Generador.CreditCardType.MasterCard)]
+        [InlineData("6011111111111117", Generador.CreditCardType.Discover)]
+        [InlineData("", Generador.CreditCardType.NotFormatted)]
+        [InlineData("abcd", Generador.CreditCardType.NotFormatted)]
+        [InlineData("1234", Generador.CreditCardType.Unknown)]
+        public void getCardType_ReconoceLaMarcaDelNumeroCompleto(string numero, Generador.CreditCardType esperado)
+        {
+            Assert.Equal(esperado, Generador.getCardType(numero));
+        }
     }
 }
