@@ -574,12 +574,34 @@ namespace GeneradorCybersource
         [XmlElement(ElementName = "additionalData", Namespace = "urn:schemas-cybersource-com:transaction-data-1.164")]
         public string AdditionalData { get; set; }
         [XmlElement(ElementName = "card", Namespace = "urn:schemas-cybersource-com:transaction-data-1.164")]
-        public Card Card { get; set; }
+        public CardResponse Card { get; set; }
         /// <summary>
         /// Holds the xmlns:c declaration, which maps to the reserved xmlns namespace.
         /// </summary>
         [XmlAttribute(AttributeName = "c", Namespace = "http://www.w3.org/2000/xmlns/")]
         public string C { get; set; }
+    }
+
+    [XmlRoot(ElementName = "Body", Namespace = "http://schemas.xmlsoap.org/soap/envelope/")]
+    public class Body
+    {
+        [XmlElement(ElementName = "replyMessage", Namespace = "urn:schemas-cybersource-com:transaction-data-1.164")]
+        public ReplyMessage ReplyMessage { get; set; }
+    }
+
+    /// <summary>
+    /// Root of the SOAP reply that SendAsXML reads: the gateway's Header and the Body that holds
+    /// the replyMessage.
+    /// </summary>
+    [XmlRoot(ElementName = "Envelope", Namespace = "http://schemas.xmlsoap.org/soap/envelope/")]
+    public class Envelope
+    {
+        [XmlElement(ElementName = "Header", Namespace = "http://schemas.xmlsoap.org/soap/envelope/")]
+        public Header Header { get; set; }
+        [XmlElement(ElementName = "Body", Namespace = "http://schemas.xmlsoap.org/soap/envelope/")]
+        public Body Body { get; set; }
+        [XmlAttribute(AttributeName = "soap", Namespace = "http://www.w3.org/2000/xmlns/")]
+        public string Soap { get; set; }
     }
 
 }
