@@ -45,20 +45,22 @@ namespace GatewayStandIn
                 catch (Exception) { return; }
 
                 string texto = new StreamReader(contexto.Request.InputStream).ReadToEnd();
-                XElement respuesta = Responder(texto);
-                contexto.Response.StatusCode = respuesta.Descendants(soap + "Fault").Any() ? 500 : 200;
+                int estado;
+                XElement respuesta = Responder(texto, out estado);
+                contexto.Response.StatusCode = estado;
                 contexto.Response.ContentType = "text/xml; charset=utf-8";
                 using (var writer = new StreamWriter(contexto.Response.OutputStream))
                     writer.Write(respuesta.ToString());
             }
         }
 
-        private XElement Responder(string texto)
+        private XElement Responder(string texto, out int estado)
         {
             XElement pedido = null;
             try { pedido = XDocument.Parse(texto).Descendants().FirstOrDefault(e => e.Name.LocalName == "requestMessage"); }
             catch (XmlException) { }
 
+            estado = pedido == null ? 500 : 200;
             if (pedido == null)
                 return new XElement(soap + "Envelope",
                     new XAttribute(XNamespace.Xmlns + "soap", soap),
@@ -68,6 +70,7 @@ namespace GatewayStandIn
                             new XElement("faultstring", "The body is not XML or has no requestMessage."))));
 
             XNamespace c = pedido.Name.Namespace;
+            XElement totales = pedido.Element(c + "purchaseTotals");
             string decision = Aprobar ? "ACCEPT" : "REJECT";
             string reasonCode = Aprobar ? "100" : "203";
 
@@ -78,12 +81,12 @@ namespace GatewayStandIn
                 new XElement(c + "decision", decision),
                 new XElement(c + "reasonCode", reasonCode),
                 new XElement(c + "purchaseTotals",
-                    new XElement(c + "currency", (string)pedido.Element(c + "purchaseTotals")?.Element(c + "currency"))));
+                    new XElement(c + "currency", (string)totales?.Element(c + "currency"))));
 
             if ((string)pedido.Element(c + "ccAuthService")?.Attribute("run") == "true")
                 reply.Add(new XElement(c + "ccAuthReply",
                     new XElement(c + "reasonCode", reasonCode),
-                    new XElement(c + "amount", (string)pedido.Element(c + "purchaseTotals")?.Element(c + "grandTotalAmount"))));
+                    new XElement(c + "amount", (string)totales?.Element(c + "grandTotalAmount"))));
 
             reply.Add(new XElement(c + "card",
                 new XElement(c + "cardType", (string)pedido.Element(c + "card")?.Element(c + "cardType"))));
