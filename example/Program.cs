@@ -33,7 +33,7 @@ namespace Ejemplo
             generador.card.AccountNumber = args.Length > 1 ? args[1] : "4111111111111111";
             generador.card.ExpirationMonth = 12;
             generador.card.ExpirationYear = 2030;
-            generador.card.CCVNumber = 123;
+            generador.card.CCVNumber = "123";
             generador.card.CardType = Generador.getCardType(generador.card.AccountNumber);
             generador.item.Id = 1;
             generador.item.Quantity = 1;

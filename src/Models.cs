@@ -31,9 +31,9 @@ namespace GeneradorCybersource
         public int ExpirationMonth { get; set; }
         public int ExpirationYear { get; set; }
         /// <summary>
-        /// Stored as an int, so leading zeros in the entered code are not kept.
+        /// Kept as text, so leading zeros in the entered code are sent as given.
         /// </summary>
-        public int CCVNumber { get; set; }
+        public string CCVNumber { get; set; }
         public Generador.CreditCardType CardType { get; set; }
     }
 
@@ -243,8 +243,8 @@ namespace GeneradorCybersource
             // The elements are built without namespaces and get their SOAP prefix by text
             // replacement afterwards. So the order here matters: serialize first, then patch the
             // namespace, then add the prefixes. Root.ToString() leaves out the XML declaration.
-            // The Replace calls act on the whole text, so any element name or value containing
-            // "Envelope", "Header" or "Body" is rewritten as well.
+            // The prefix is added only to the Envelope, Header and Body tags, so values that contain
+            // those words are sent as given.
             var envelope = document.Root.ToString();
             // The no-namespace requestMessage can serialize either as a bare tag or with an
             // explicit empty xmlns. Both forms are swapped for configuracion.Version as the
@@ -252,9 +252,9 @@ namespace GeneradorCybersource
             envelope = envelope.Replace("<requestMessage xmlns=\"\">", "<requestMessage xmlns=\"" + configuracion.Version + "\">");
             envelope = envelope.Replace("<requestMessage>", "<requestMessage xmlns=\"" + configuracion.Version + "\">");
 
-            envelope = envelope.Replace("Envelope", "soapenv:Envelope");
-            envelope = envelope.Replace("Header", "soapenv:Header");
-            envelope = envelope.Replace("Body", "soapenv:Body");
+            envelope = Regex.Replace(envelope, "(</?)Envelope\\b", "$1soapenv:Envelope");
+            envelope = Regex.Replace(envelope, "(</?)Header\\b", "$1soapenv:Header");
+            envelope = Regex.Replace(envelope, "(</?)Body\\b", "$1soapenv:Body");
             return envelope;
         }
 
@@ -293,7 +293,7 @@ namespace GeneradorCybersource
                 var httpWebRequest = WebRequest.Create(url_action) as HttpWebRequest;
                 // KeepAlive is off, so each call opens its own connection.
                 httpWebRequest.KeepAlive = false;
-                httpWebRequest.ContentType = "text/xml; encoding=utf-8";
+                httpWebRequest.ContentType = "text/xml; charset=utf-8";
                 httpWebRequest.ContentLength = dataBytes.Length;
                 httpWebRequest.Method = "POST";
 
@@ -309,8 +309,9 @@ namespace GeneradorCybersource
                 stream.Close();
 
 
-                var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
-                var result = new StreamReader(httpResponse.GetResponseStream()).ReadToEnd();
+                using var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
+                using var reader = new StreamReader(httpResponse.GetResponseStream());
+                var result = reader.ReadToEnd();
                 // Parsing and re-serializing the root element drops any XML declaration before
                 // deserialization.
                 var strXml = XDocument.Parse(result).Root.ToString();

@@ -23,6 +23,7 @@ namespace GeneradorCybersource.Tests
             generador.card.AccountNumber = numero;
             generador.card.ExpirationMonth = 12;
             generador.card.ExpirationYear = 2030;
+            generador.card.CCVNumber = "012";
             generador.card.CardType = Generador.getCardType(numero);
             generador.item.Id = 1;
             generador.item.Quantity = 1;
@@ -50,6 +51,7 @@ namespace GeneradorCybersource.Tests
             Assert.Equal("comercio_prueba", (string)pedido.Element(c + "merchantID"));
             Assert.Equal("150.50", (string)pedido.Element(c + "purchaseTotals").Element(c + "grandTotalAmount"));
             Assert.Equal(cardType, (string)pedido.Element(c + "card").Element(c + "cardType"));
+            Assert.Equal("012", (string)pedido.Element(c + "card").Element(c + "cvNumber"));
             Assert.Equal("true", (string)pedido.Element(c + "ccAuthService").Attribute("run"));
             Assert.Equal("true", (string)pedido.Element(c + "ccCaptureService").Attribute("run"));
         }
