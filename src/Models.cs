@@ -309,15 +309,13 @@ namespace GeneradorCybersource
                 stream.Close();
 
 
-                using var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
+                using var httpResponse = httpWebRequest.GetResponse();
                 using var reader = new StreamReader(httpResponse.GetResponseStream());
                 var result = reader.ReadToEnd();
                 // Parsing and re-serializing the root element drops any XML declaration before
                 // deserialization.
                 var strXml = XDocument.Parse(result).Root.ToString();
-                var retorno = XMLSerializer.Deserialize<T>(strXml);
-
-                return retorno;
+                return XMLSerializer.Deserialize<T>(strXml);
             }
             catch (WebException ex)
             {
@@ -327,8 +325,7 @@ namespace GeneradorCybersource
                 using (var reader = new StreamReader(ex.Response.GetResponseStream()))
                 {
                     var resultado = reader.ReadToEnd();
-                    var retorno = XMLSerializer.Deserialize<T>(resultado);
-                    return retorno;
+                    return XMLSerializer.Deserialize<T>(resultado);
                 }
             }
             catch (Exception)
