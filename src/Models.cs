@@ -252,9 +252,7 @@ namespace GeneradorCybersource
             envelope = envelope.Replace("<requestMessage xmlns=\"\">", "<requestMessage xmlns=\"" + configuracion.Version + "\">");
             envelope = envelope.Replace("<requestMessage>", "<requestMessage xmlns=\"" + configuracion.Version + "\">");
 
-            envelope = Regex.Replace(envelope, "(</?)Envelope\\b", "$1soapenv:Envelope");
-            envelope = Regex.Replace(envelope, "(</?)Header\\b", "$1soapenv:Header");
-            envelope = Regex.Replace(envelope, "(</?)Body\\b", "$1soapenv:Body");
+            envelope = Regex.Replace(envelope, "(</?)(Envelope|Header|Body)\\b", "$1soapenv:$2");
             return envelope;
         }
 
